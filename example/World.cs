@@ -135,7 +135,7 @@ public static class World
 			case "wait" when words.Length == 2 && float.TryParse(words[1], out seconds):
 				break;
 			default:
-				return $"nothing happens: '{line}' is no command, or no button shows that text";
+				return $"nothing happens: '{line}' is no command, or no button shows that text\n";
 		}
 		Host.Run(seconds);
 		return Show();

@@ -18,7 +18,7 @@ public static class Host
 	internal static readonly List<Tween> tweens = new();
 	internal static readonly List<(GameObject go, float due)> doomed = new();
 
-	public static int frame { get; private set; }
+	internal static int frame { get; private set; }
 	public static float time => frame * deltaTime;
 
 	// Ends the last run's world, then starts the game as the player does.
