@@ -2,7 +2,6 @@
 // code (art and sounds are blank placeholders), runs the frame loop, turns the commands read from
 // standard input into device input and prints what a player would see after each.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -149,7 +148,7 @@ public static class World
 		var facing = side ? player.GetComponent<SpriteRenderer>().flipX ? "left" : "right" : $"({animator.GetFloat("moveX")}, {animator.GetFloat("moveY")})";
 		s.Append($"player at {player.transform.position}, facing {facing}\n");
 		var box = DialogueSystem.I;
-		if (box.gameObject.activeSelf) s.Append($"dialogue box at y {Tree(box.gameObject).First(go => go.name == "Panel").transform.position.y:0}\n");
+		if (box.gameObject.activeSelf) s.Append($"dialogue box at y {box.GetComponentsInChildren<Transform>(true).First(t => t.gameObject.name == "Panel").position.y:0}\n");
 		foreach (var t in Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "" && Visible(t.transform)))
 			s.Append($"{t.gameObject.name}: {t.text[..Math.Min(t.maxVisibleCharacters, t.text.Length)]}\n");
 		foreach (var m in Object.FindObjectsOfType<UIMarker>().Where(m => m.GetComponent<SpriteRenderer>().enabled))
@@ -168,9 +167,7 @@ public static class World
 
 	// The component of type T whose object, or a child of it, has the text.
 	static T Find<T>(string text) where T : class =>
-		Object.FindObjectsOfType<Component>().FirstOrDefault(c => c is T && Tree(c.gameObject).Any(go => go.GetComponent<TMP_Text>()?.text == text)) as T;
-
-	static IEnumerable<GameObject> Tree(GameObject go) => go.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)).Prepend(go);
+		Object.FindObjectsOfType<Component>().FirstOrDefault(c => c is T && c.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == text)) as T;
 
 	static GameObject New(string name, GameObject parent = null)
 	{
