@@ -68,6 +68,8 @@ public static class World
 
 		var ui = New("UI");
 		ui.AddComponent<Canvas>();
+		// An overlay canvas sits at the middle of the screen, as Unity places it.
+		ui.transform.position = new(960, 540);
 		var box = New("Dialogue box", ui);
 		box.AddComponent<AudioSource>();
 		box.AddComponent<AudioSource>();
@@ -148,7 +150,7 @@ public static class World
 		var facing = side ? player.GetComponent<SpriteRenderer>().flipX ? "left" : "right" : $"({animator.GetFloat("moveX")}, {animator.GetFloat("moveY")})";
 		s.Append($"player at {player.transform.position}, facing {facing}\n");
 		var box = DialogueSystem.I;
-		if (box.gameObject.activeSelf) s.Append($"dialogue box at y {box.GetComponentsInChildren<Transform>(true).First(t => t.gameObject.name == "Panel").position.y:0}\n");
+		if (box.gameObject.activeSelf) s.Append($"dialogue box at y {box.GetComponentsInChildren<RectTransform>(true).First(t => t.gameObject.name == "Panel").anchoredPosition.y:0}\n");
 		foreach (var t in Object.FindObjectsOfType<TMP_Text>().Where(t => t.text != "" && Visible(t.transform)))
 			s.Append($"{t.gameObject.name}: {t.text[..Math.Min(t.maxVisibleCharacters, t.text.Length)]}\n");
 		foreach (var m in Object.FindObjectsOfType<UIMarker>().Where(m => m.GetComponent<SpriteRenderer>().enabled))

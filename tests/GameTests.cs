@@ -76,7 +76,8 @@ public class GameTests
 		// The press completes the line and stays on the screen; the final one ends the talk though
 		// screens follow it.
 		Assert.Contains("Line: Safe travels!\n", Do("press space", "wait 1"));
-		Assert.Contains("player at (3.06, 0.00)", Do("press space", "wait 0.2"));
+		// The box slides out from where it stood, on a canvas away from the world's origin.
+		Assert.Contains("player at (3.06, 0.00), facing (1, 0)\ndialogue box at y -44\n", Do("press space", "wait 0.2"));
 		Assert.DoesNotContain("dialogue box", Do("wait 0.2"));
 		Assert.Contains("player at (3.66, 0.00)", Do("move 1 0", "wait 0.18"));
 	}

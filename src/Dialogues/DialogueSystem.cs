@@ -70,7 +70,7 @@ namespace Dialogues
             // start of a conversation.
             if (!isInDialogue)
             {
-                yield return panel.DOMoveY(panelStandardPosition, 1f / 3f).From(panelBottomPosition).SetEase(Ease.InQuint).WaitForCompletion();
+                yield return panel.DOAnchorPosY(panelStandardPosition, 1f / 3f).From(panelBottomPosition).SetEase(Ease.InQuint).WaitForCompletion();
                 isInDialogue = true;            
             }
 
@@ -118,7 +118,7 @@ namespace Dialogues
             }
 
             isInDialogue = false;
-            yield return panel.DOMoveY(panelBottomPosition, 1f / 3f).From(panelStandardPosition).SetEase(Ease.InQuint).WaitForCompletion();
+            yield return panel.DOAnchorPosY(panelBottomPosition, 1f / 3f).From(panelStandardPosition).SetEase(Ease.InQuint).WaitForCompletion();
             input.UI.ProgressDialogue.Disable();
             gameObject.SetActive(false);
             Player.I.enabled = true;
@@ -176,7 +176,7 @@ namespace Dialogues
                 return;
 
             // Consecutive sounds rotate through the attached sources.
-            var speechSoundSource = audioSources[i % audioSources.Length];
+            var speechSoundSource = audioSources[i / pitchModulo % audioSources.Length];
             speechSoundSource.pitch = UnityEngine.Random.Range(minPitch, maxPitch);
             speechSoundSource.PlayOneShot(screen.character.speechSound ? screen.character.speechSound : defaultSpeechSound);
         }
