@@ -78,8 +78,7 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions
 	{
-		public static Tween DOAnchorPosY(this RectTransform target, float endValue, float duration) =>
-			new(() => target.anchoredPosition.y, y => target.localPosition.y = y, endValue, duration);
+		public static Tween DOAnchorPosY(this RectTransform target, float endValue, float duration) => target.DOLocalMoveY(endValue, duration);
 
 		public static Tween DOLocalMoveY(this Transform target, float endValue, float duration) =>
 			new(() => target.localPosition.y, y => target.localPosition.y = y, endValue, duration);
