@@ -53,7 +53,7 @@ namespace Movement
 
         private void FixedUpdate()
         {
-            rb.velocity = Vector2.one * (movement * speed);
+            rb.velocity = movement * speed;
         }
 
         protected override void OnDisable()
